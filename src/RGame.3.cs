@@ -607,8 +607,8 @@ namespace Ralvelia {
                 // The two weights are 0.5 - partial/2 and 0.5 + partial/2, so they stay symmetric
                 // about the middle. partial 0.5 gives 0.25 and 0.75, and partial 0 gives 0.5 for
                 // both.
-                float v_start = RGlobal.WeightedAverage( cur_atlas.left_top[tex_index].y , cur_atlas.right_bottom[tex_index].y, 0.5f - partial * 0.5f);
-                float v_end = RGlobal.WeightedAverage(cur_atlas.left_top[tex_index].y, cur_atlas.right_bottom[tex_index].y, 0.5f + partial * 0.5f);
+                float v_start = WeightedAverage( cur_atlas.left_top[tex_index].y , cur_atlas.right_bottom[tex_index].y, 0.5f - partial * 0.5f);
+                float v_end = WeightedAverage(cur_atlas.left_top[tex_index].y, cur_atlas.right_bottom[tex_index].y, 0.5f + partial * 0.5f);
                 
                 if (flip == false)
                 {
@@ -673,8 +673,8 @@ namespace Ralvelia {
 
                 // The u values use the same left and right fractions as the vertex edges, so the
                 // texture slice follows the geometry cut.
-                float temp_x = RGlobal.WeightedAverage(cur_atlas.left_top[tex_index].x, cur_atlas.right_bottom[tex_index].x, left);
-                float temp_y = RGlobal.WeightedAverage(cur_atlas.left_top[tex_index].x, cur_atlas.right_bottom[tex_index].x, right);
+                float temp_x = WeightedAverage(cur_atlas.left_top[tex_index].x, cur_atlas.right_bottom[tex_index].x, left);
+                float temp_y = WeightedAverage(cur_atlas.left_top[tex_index].x, cur_atlas.right_bottom[tex_index].x, right);
 
                 UVs[i].x = temp_x;
                 UVs[i + 1].x = temp_x;
@@ -723,8 +723,8 @@ namespace Ralvelia {
 
                 colors[i] = colors[i + 1] = colors[i + 2] = colors[i + 3] = c;
                 
-                float v_start = RGlobal.WeightedAverage(cur_atlas.left_top[tex_index].y, cur_atlas.right_bottom[tex_index].y, 0.5f - partial * 0.5f);
-                float v_end = RGlobal.WeightedAverage(cur_atlas.left_top[tex_index].y, cur_atlas.right_bottom[tex_index].y, 0.5f + partial * 0.5f);
+                float v_start = WeightedAverage(cur_atlas.left_top[tex_index].y, cur_atlas.right_bottom[tex_index].y, 0.5f - partial * 0.5f);
+                float v_end = WeightedAverage(cur_atlas.left_top[tex_index].y, cur_atlas.right_bottom[tex_index].y, 0.5f + partial * 0.5f);
 
                 if (flip == false)
                 {

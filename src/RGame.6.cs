@@ -189,7 +189,7 @@ namespace Ralvelia {
             else
             {
                 music_track_playing = track;
-                music_track_next = -1;
+                music_track_next = track;
                 music_fade = 1.0f;
                 music_fade_out = false;
                 audio.PlayMusic(track, false);
@@ -586,7 +586,7 @@ namespace Ralvelia {
         
         public void UseGems(int gems)
         {
-			game_gems += gems;
+			game_gems -= gems;
             gem_flash = Mathf.Min(3f, gem_flash + 1.5f);
         }
         

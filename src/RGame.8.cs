@@ -1,15 +1,13 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 using EasyMobile;
 
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 
 
 namespace Ralvelia{
-    public class RGame{
+    public partial class RGame{
         public static float ARC_SEGMENT = Mathf.PI / 16.0f;
         public static float FRAMETIME_IDEAL = 1.0f / 60.0f;
         /// <summary>
@@ -31,11 +29,6 @@ namespace Ralvelia{
         public static float UI_TOUCH_BUFFER = 10.0f;
         public static float UI_SELECT_BUFFER = 10.0f;
         public enum GamePlatform{NONE = 0, IOS, GOOGLE, AMAZON, NUM_GAME_PLATFORMS};
-        public Achievements achievements;
-        public int best_score_normal, best_score_speed;
-        public GamePlatform platform;
-        public bool game_services_active, sign_in_tried;
-        public string[] google_lb, google_ach;
 
         /// <summary>
         /// The collection initializer adds both keys, so equal ids throw ArgumentException and a
@@ -48,8 +41,23 @@ namespace Ralvelia{
             UnityEngine.Analytics.Analytics.CustomEvent(id, data);
         }
 
-        public void ShowAd(bool rewarded){}
-        public bool AreAdsReady(){return false;}
+        public void AnalyticsEvent0(string id){
+            UnityEngine.Analytics.Analytics.CustomEvent(id, new Dictionary<string, object>());
+        }
+
+        public void AnalyticsEvent1(string id, string data1_id, object data1){
+            Dictionary<string, object> data = new Dictionary<string, object>{
+                {data1_id, data1}
+            };
+            UnityEngine.Analytics.Analytics.CustomEvent(id, data);
+        }
+
+        public void ShowAd(bool rewarded){
+            watching_complete = false;
+            watching_skipped = false;
+            Advertising.ShowAd(rewarded, () => watching_complete = true, () => watching_skipped = true);
+        }
+        public bool AreAdsReady(){return Advertising.IsAdReady(true);}
 
         public void OpenDeveloperList(){
             string uri = string.Empty;

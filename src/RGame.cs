@@ -561,7 +561,6 @@ public partial class RGame {
 	
 	public string share_platform_string = "#Slydris2 from @ralvelia is available now on Android: https://play.google.com/store/apps/details?id=com.ralvelia.slydris2";
 
-	public enum GamePlatform { LIVE , AMAZON , BOUNCYBALLS , KINDLE };
 	public GamePlatform platform;
 
 	public bool game_services_active = false;
