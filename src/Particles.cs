@@ -16,13 +16,11 @@ namespace Ralvelia
 
 	public class ParticleManager
 	{
-		public RGame game;
 		public int MAX_PARTICLES;
 		public Particle[] particle;
 
 		public ParticleManager(RGame g, int max_particles)
 		{
-			game = g;
 			MAX_PARTICLES = max_particles;
 			particle = new Particle[MAX_PARTICLES];
 			for(int i = 0; i < MAX_PARTICLES; i++)
@@ -56,13 +54,11 @@ namespace Ralvelia
 
 	public class RingManager
 	{
-		public RGame game;
 		public int MAX_RINGS;
 		public Ring[] ring;
 
 		public RingManager(RGame g, int max_rings)
 		{
-			game = g;
 			MAX_RINGS = max_rings;
 			ring = new Ring[MAX_RINGS];
 			for(int i = 0; i < MAX_RINGS; i++)
@@ -85,7 +81,5 @@ namespace Ralvelia
 	/// </summary>
 	public class MSParticle
 	{
-		public bool alive;
-		public Vector2 position;
 	}
 }

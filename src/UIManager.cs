@@ -33,7 +33,6 @@ namespace Ralvelia
 
 		public RGame game;
 		public UIElement[] ui_element;
-		public int menu_id;
 
 		// Set per element while drawing.
 		Vector2 origin;
@@ -45,9 +44,9 @@ namespace Ralvelia
 			game = g;
 		}
 
+		// The menu itself builds in its update; the elements start empty.
 		public void Initialize(int first_menu)
 		{
-			menu_id = first_menu;
 			ui_element = new UIElement[MAX_ELEMENTS];
 			for(int i = 0; i < MAX_ELEMENTS; i++)
 			{
@@ -296,7 +295,7 @@ namespace Ralvelia
 
 			if(e.rotation != 0f)
 			{
-				Rotate(first, e.position, e.rotation);
+				game.PreviousQuadsRotate(first, e.position, -e.rotation);
 			}
 		}
 
@@ -380,20 +379,6 @@ namespace Ralvelia
 		{
 			t = Mathf.Clamp01(t);
 			return new Color(game.WeightedAverage(c1.r, c2.r, t), game.WeightedAverage(c1.g, c2.g, t), game.WeightedAverage(c1.b, c2.b, t));
-		}
-
-		// Turns the quads drawn since first about centre, the way DrawQuadUIRotated turns its corners.
-		void Rotate(int first, Vector2 centre, float rotation)
-		{
-			float sin = Mathf.Sin(rotation);
-			float cos = Mathf.Cos(rotation);
-			for(int i = first * 4; i < game.quadIndex * 4; i++)
-			{
-				float x = game.vertices[i].x - centre.x;
-				float y = game.vertices[i].y + centre.y;
-				game.vertices[i].x = centre.x + cos * x + sin * y;
-				game.vertices[i].y = -centre.y - sin * x + cos * y;
-			}
 		}
 
 		string OnOff(bool on)

@@ -4,14 +4,11 @@ using System.Linq;
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok }
-
 	public static class Analytics
 	{
-		public static AnalyticsResult CustomEvent(string name, IDictionary<string, object> data)
+		public static void CustomEvent(string name, IDictionary<string, object> data)
 		{
 			System.Console.WriteLine("Analytics: " + name + " {" + string.Join(", ", data.Select(kv => kv.Key + "=" + kv.Value)) + "}");
-			return AnalyticsResult.Ok;
 		}
 	}
 }

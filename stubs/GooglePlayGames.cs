@@ -57,12 +57,10 @@ namespace GooglePlayGames
 
 	class LocalPlayer : ILocalUser
 	{
-		public bool authenticated { get; private set; }
 		public string userName { get; private set; } = "";
 
 		public void Authenticate(System.Action<bool> callback)
 		{
-			authenticated = true;
 			userName = "Player";
 			if(callback != null)
 				callback(true);

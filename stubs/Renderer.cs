@@ -28,9 +28,11 @@ namespace UnityEngine
 			float ox = Screen.width / 2f - cam.transform.position.x;
 			float oy = Screen.height / 2f + cam.transform.position.y;
 
-			foreach(Mesh m in Mesh.all)
+			Mesh.all.RemoveAll(r => !r.TryGetTarget(out _));
+			foreach(System.WeakReference<Mesh> r in Mesh.all)
 			{
-				if(m.vertices == null || m.triangles == null)
+				Mesh m;
+				if(!r.TryGetTarget(out m) || m.vertices == null || m.triangles == null)
 					continue;
 				for(int t = 0; t + 2 < m.triangles.Length; t += 3)
 				{

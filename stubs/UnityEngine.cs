@@ -83,7 +83,6 @@ namespace UnityEngine
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 	}
 
 	public static class Mathf
@@ -103,7 +102,6 @@ namespace UnityEngine
 		public static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
 	}
@@ -216,8 +214,8 @@ namespace UnityEngine
 
 	public class Mesh
 	{
-		// every mesh in creation order: the draw order of the renderer stand-in
-		internal static List<Mesh> all = new List<Mesh>();
+		// every live mesh in creation order: the draw order of the renderer stand-in
+		internal static List<System.WeakReference<Mesh>> all = new List<System.WeakReference<Mesh>>();
 
 		public Vector3[] vertices;
 		public Vector2[] uv;
@@ -226,7 +224,7 @@ namespace UnityEngine
 
 		public Mesh()
 		{
-			all.Add(this);
+			all.Add(new System.WeakReference<Mesh>(this));
 		}
 	}
 
@@ -297,8 +295,6 @@ namespace UnityEngine
 	public interface ILocalUser
 	{
 		void Authenticate(System.Action<bool> callback);
-		bool authenticated { get; }
-		string userName { get; }
 	}
 
 	public interface ISocialPlatform

@@ -16,6 +16,8 @@ namespace Ralvelia.Tests
 
 		public Sim(string data_dir = null, bool editor = false)
 		{
+			// Earlier games' meshes go, so a shot draws this game alone.
+			System.GC.Collect();
 			dir = data_dir ?? Directory.CreateTempSubdirectory("ralvelia").FullName;
 			Application.persistentDataPath = dir;
 			Application.isEditor = editor;
