@@ -118,7 +118,6 @@ namespace Ralvelia.Tests
 			Assert.Equal(2, g.WatchSkipCount());
 			g.AddSkips();
 			Assert.Equal(20, g.game_skips);
-			g.UseGems(0);
 			g.game_gems = 600;
 			g.UseGems(500);
 			Assert.Equal(100, g.game_gems);

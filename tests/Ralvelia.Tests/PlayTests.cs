@@ -12,6 +12,7 @@ namespace Ralvelia.Tests
 			Assert.Equal(GameState.GS_GAMEPLAY, sim.game.game_state);
 			Assert.Equal(GameplayState.GAMEPLAY, sim.game.gameplay_state);
 			sim.game.grid.DestroyAllBlocks();
+			sim.game.game_score = 0;
 			sim.game.ui_front.DestroyType(UIElementType.TUTORIAL_POPUP);
 			return sim;
 		}
@@ -145,7 +146,6 @@ namespace Ralvelia.Tests
 						if(!b.alive) continue;
 						n++;
 						Assert.InRange(b.width, 1, 3);
-						Assert.Equal(b.part, x - (x - b.part));
 						Assert.True(sim.game.grid.blocks[x - b.part, 0].part == 0);
 					}
 					Assert.True(n < 8);
@@ -175,7 +175,7 @@ namespace Ralvelia.Tests
 			Assert.True(sim.Shows(UIElementType.HIGH_SCORE_MENU));
 			Assert.Contains("1234", Sim.Output(() => sim.Press(1)));
 
-			// Play again from a second game over starts a new game.
+			// The score list was saved.
 			var again = new Sim(sim.dir).Wait(1.5f);
 			Assert.Equal(1234, again.game.scores_nrml[0]);
 		}

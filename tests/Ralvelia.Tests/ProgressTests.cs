@@ -102,6 +102,9 @@ namespace Ralvelia.Tests
 			sim.Place(0, 10, 3).Place(3, 10, 3).Place(6, 10, 2);
 			sim.Key(KeyCode.D);
 			Assert.False(sim.Alive(0, 10));
+			// Dense enough that the new line is never empty.
+			g.difficulty = 2;
+			g.sub_difficulty = 10;
 			sim.Key(KeyCode.N);
 			bool created = false;
 			for(int x = 0; x < 8; x++)
