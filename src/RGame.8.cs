@@ -57,7 +57,7 @@ namespace Ralvelia{
             watching_skipped = false;
             Advertising.ShowAd(rewarded, () => watching_complete = true, () => watching_skipped = true);
         }
-        public bool AreAdsReady(){return Advertising.IsAdReady(true);}
+        public bool AreAdsReady(){return Advertising.IsAdReady();}
 
         public void OpenDeveloperList(){
             string uri = string.Empty;

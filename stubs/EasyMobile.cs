@@ -29,7 +29,7 @@ namespace EasyMobile
 	public static class Advertising
 	{
 		// the stand-in network always has an ad loaded
-		public static bool IsAdReady(bool rewarded)
+		public static bool IsAdReady()
 		{
 			return true;
 		}
