@@ -56,7 +56,7 @@ namespace Ralvelia {
 			}
 
 			float fy = falling ? grid.fall_amt : 0;
-			Vector2 pos = new Vector2((x + (width - 1) * 0.5f - 3.5f) * RGame.GRID_SZ, (y - fy - 7.5f) * RGame.GRID_SZ);
+			Vector2 pos = Grid.CellCentre(x + (width - 1) * 0.5f, y - fy);
 
 			Color fill = c * 0.7f;
 			fill.a = alpha;

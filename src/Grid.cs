@@ -26,6 +26,11 @@ namespace Ralvelia {
 		// Clearing passes in the current drop; each pass scores that many times more.
 		public int drop_destroy_streak = 0;
 
+		// The centre of cell (x, y) in game space; the grid is centred on the screen.
+		public static Vector2 CellCentre(float x, float y) {
+			return new Vector2((x - (COLS - 1) * 0.5f) * RGame.GRID_SZ, (y - (ROWS - 1) * 0.5f) * RGame.GRID_SZ);
+		}
+
 		public Grid(RGame game) {
 			this.game = game;
 			for(int x = 0; x < COLS; x++) {
@@ -122,7 +127,7 @@ namespace Ralvelia {
 			UpdateDifficulty();
 
 			game.CreateScorePopup("+" + points, 1.5f);
-			if(rows > 1) game.CreateComboPopup(rows, (top_row - 7.5f) * RGame.GRID_SZ);
+			if(rows > 1) game.CreateComboPopup(rows, CellCentre(0, top_row).y);
 			game.CreateAwesomePopup(game.last_score_increase);
 			game.AddComboFlash(rows);
 			game.camera.PlayShake(CameraShakeType.STANDARD_DROP, rows, false);
@@ -312,10 +317,9 @@ namespace Ralvelia {
 		public void Draw() {
 			for(int y = 0; y < ROWS; y++) {
 				for(int x = 0; x < COLS; x++) {
-					Vector2 pos = new Vector2((x - 3.5f) * RGame.GRID_SZ, (y - 7.5f) * RGame.GRID_SZ);
 					Color c = game.C_ui1 * (1f + game.row_flash[y] * 2f);
 					c.a = 0.3f * game.grid_fade[x + y * COLS];
-					game.DrawQuad(pos, new Vector2(RGame.BSZ, RGame.BSZ), c, (int)AtlasIndex0.SOLID);
+					game.DrawQuad(CellCentre(x, y), new Vector2(RGame.BSZ, RGame.BSZ), c, (int)AtlasIndex0.SOLID);
 				}
 			}
 			for(int y = 0; y < ROWS; y++) {
@@ -329,7 +333,7 @@ namespace Ralvelia {
 						if(!blocks[x, y].alive) continue;
 						Color c = game.C_white;
 						c.a = 0.4f * game.grid_fade[x + y * COLS];
-						game.DrawQuad(new Vector2((x - 3.5f) * RGame.GRID_SZ, (y - 7.5f) * RGame.GRID_SZ), new Vector2(4f, 4f), c, (int)AtlasIndex0.SOLID);
+						game.DrawQuad(CellCentre(x, y), new Vector2(4f, 4f), c, (int)AtlasIndex0.SOLID);
 					}
 				}
 			}

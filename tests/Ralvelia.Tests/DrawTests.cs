@@ -46,7 +46,7 @@ namespace Ralvelia.Tests
 			sim.game.debug_show_occupied = false;
 			sim.Frames(1);
 			Application.CaptureScreenshot(file);
-			var edge = Sim.Cell(0, 15) + new Vector2(-RGame.BSZ + 4, 0);
+			var edge = Grid.CellCentre(0, 15) + new Vector2(-RGame.BSZ + 4, 0);
 			var outline = sim.game.C_alt5 * (1f + sim.game.grid.blocks[0, 15].outline_boost);
 			Assert.Equal(Rgb(outline), Pixel(file, (int)(360 + edge.x), (int)(640 + edge.y)));
 		}

@@ -30,7 +30,7 @@ namespace Ralvelia.Tests
 		{
 			sim.game.grid.DestroyAllBlocks();
 			sim.Place(0, 15, 1);
-			return sim.Drag(Sim.Cell(0, 15), Sim.Cell(1, 15)).Wait(1);
+			return sim.Drag(Grid.CellCentre(0, 15), Grid.CellCentre(1, 15)).Wait(1);
 		}
 
 		[Fact]
@@ -45,7 +45,7 @@ namespace Ralvelia.Tests
 			// A high difficulty makes the new line dense enough never to come in empty.
 			sim.game.grid.total_blocks_destroyed = 5000;
 			sim.Place(0, 15, 3).Place(3, 15, 3).Place(6, 15, 1).Place(6, 14, 1).Place(0, 14, 1);
-			sim.Drag(Sim.Cell(6, 14), Sim.Cell(7, 14)).Wait(1);
+			sim.Drag(Grid.CellCentre(6, 14), Grid.CellCentre(7, 14)).Wait(1);
 			Assert.False(sim.Alive(6, 15));
 			Assert.True(sim.Alive(0, 15));
 			Assert.Equal(10, sim.game.game_score);
@@ -65,7 +65,7 @@ namespace Ralvelia.Tests
 			var sim = Playing();
 			sim.Place(0, 15, 1).Place(1, 15, 2).Place(5, 15, 1);
 			sim.game.autoupdate_grid = false;
-			sim.Drag(Sim.Cell(1, 15), Sim.Cell(7, 15));
+			sim.Drag(Grid.CellCentre(1, 15), Grid.CellCentre(7, 15));
 			Assert.True(sim.Alive(3, 15) && sim.Alive(4, 15) && sim.Alive(5, 15));
 			Assert.Equal(1, sim.game.grid.blocks[4, 15].part);
 			Assert.False(sim.Alive(1, 15));
@@ -73,7 +73,7 @@ namespace Ralvelia.Tests
 
 			// Dragging a piece back to where it was is no move.
 			sim.game.grid.state = GridState.READY;
-			sim.Drag(Sim.Cell(0, 15), Sim.Cell(-1, 15));
+			sim.Drag(Grid.CellCentre(0, 15), Grid.CellCentre(-1, 15));
 			Assert.True(sim.Alive(0, 15));
 			Assert.Equal(GridState.READY, sim.game.grid.state);
 		}

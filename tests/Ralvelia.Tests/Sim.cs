@@ -152,12 +152,6 @@ namespace Ralvelia.Tests
 			return game.grid.blocks[x, y].alive;
 		}
 
-		// The centre of cell (x, y) in game space.
-		public static Vector2 Cell(int x, int y)
-		{
-			return new Vector2((x - 3.5f) * RGame.GRID_SZ, (y - 7.5f) * RGame.GRID_SZ);
-		}
-
 		// Everything Debug.Log and the stand-ins print while act runs.
 		public static string Output(System.Action act)
 		{
