@@ -608,7 +608,7 @@ public partial class RGame {
 		
 	}
 	
-	public bool ultimate_mode = true;
+	public bool ultimate_mode = false;
 
 	public bool debug_show_occupied = true;
 

@@ -52,6 +52,9 @@ namespace Ralvelia
 			game.url_overlay = url_overlay;
 			game.InitAtlasUVs();
 			game.Initialize();
+			// Restore: an ultimate mode bought before comes back through the purchase flow.
+			if(InAppPurchasing.IsProductOwned(PRODUCT_ULTIMATE))
+				game.iap_status = IAPStatus.SUCCEEDED;
 
 			recorder = new Recorder(Screen.width / 2, Screen.height / 2, 15, 8.0f);
 			Gif.StartRecording(recorder);

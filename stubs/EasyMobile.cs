@@ -52,6 +52,13 @@ namespace EasyMobile
 			if(on_failed != null)
 				on_failed(product);
 		}
+
+		// nothing was ever paid for, so nothing is owned
+		public static bool IsProductOwned(string product)
+		{
+			Debug.Log("InAppPurchasing: " + product + " not owned");
+			return false;
+		}
 	}
 
 	public class Recorder

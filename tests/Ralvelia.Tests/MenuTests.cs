@@ -6,9 +6,9 @@ namespace Ralvelia.Tests
 {
 	public class MenuTests
 	{
-		static Sim Options(bool editor = false)
+		static Sim Options()
 		{
-			var sim = Sim.Returning(editor).Press(4).Wait(1);
+			var sim = Sim.Returning().Press(4).Wait(1);
 			Assert.Equal(GameState.GS_OPTIONS, sim.game.game_state);
 			Assert.True(sim.Shows(UIElementType.OPTIONS_MENU));
 			return sim;
@@ -38,8 +38,7 @@ namespace Ralvelia.Tests
 		[Fact]
 		public void PalettesTracksAndRanksCostGemsOrSayNotEnoughGems()
 		{
-			var sim = Options(true).Key(KeyCode.U);
-			Assert.False(sim.game.ultimate_mode);
+			var sim = Options();
 			sim.game.game_gems = 150;
 			sim.Press(11);
 			Assert.True(sim.Popup("NOT ENOUGH GEMS"));
@@ -77,7 +76,7 @@ namespace Ralvelia.Tests
 		[Fact]
 		public void ReachingLegendUnlocksSpeedModeOnTheMainMenu()
 		{
-			var sim = Options(true).Key(KeyCode.U);
+			var sim = Options();
 			sim.Press(9).Wait(1.5f);
 			Assert.Throws<Xunit.Sdk.NotEmptyException>(() => sim.Find(1));
 			sim.Press(4).Wait(1);
@@ -143,29 +142,41 @@ namespace Ralvelia.Tests
 		{
 			var sim = Sim.Returning();
 			int gems = sim.game.game_gems;
+			int skips = sim.game.game_skips;
 			sim.Press(6).Wait(1.5f);
-			Assert.Equal(gems + 50, sim.game.game_gems);
-			Assert.True(sim.Popup("50 GEMS ADDED"));
+			Assert.Equal(gems + 10, sim.game.game_gems);
+			Assert.True(sim.game.game_skips > skips);
+			Assert.True(sim.Popup("GEMS ADDED, AD SKIPS UPDATED (" + sim.game.game_skips + " TOTAL)"));
 			Assert.Equal(1, sim.game.menu_state);
 			Assert.Equal(1, sim.game.ad_bonuses);
 			sim.Wait(1);
-			Assert.Equal(gems + 50, sim.game.game_gems);
+			Assert.Equal(gems + 10, sim.game.game_gems);
 		}
 
 		[Fact]
 		public void BuyingSkipsEndsUnpaidAndOnlyASuccessTurnsUltimateModeOn()
 		{
 			var sim = Sim.Returning();
+			Assert.False(sim.game.ultimate_mode);
 			sim.Press(7).Wait(1.5f);
 			Assert.True(sim.Popup("PURCHASE CANCELLED"));
 			Assert.Equal(IAPStatus.NONE, sim.game.iap_status);
+			Assert.False(sim.game.ultimate_mode);
 			Assert.Equal(1, sim.game.menu_state);
 
-			sim.game.ultimate_mode = false;
-			sim.game.iap_status = IAPStatus.SUCCEEDED;
+			sim.manager.PurchaseCompleted(UnityManager.PRODUCT_ULTIMATE);
 			sim.Frames(1);
 			Assert.True(sim.game.ultimate_mode);
 			Assert.True(sim.Popup("ULTIMATE MODE ACTIVATED!"));
+
+			// The mode is not saved: a new start has it off until the store restores it.
+			Sim next = null;
+			Assert.Contains("ultimate_mode not owned", Sim.Output(() => next = new Sim(sim.dir).Wait(1.5f)));
+			Assert.False(next.game.ultimate_mode);
+			next.manager.PurchaseCompleted(UnityManager.PRODUCT_ULTIMATE);
+			next.Frames(1);
+			Assert.True(next.game.ultimate_mode);
+			Assert.True(next.Popup("ULTIMATE MODE REACTIVATED"));
 		}
 
 		[Fact]
@@ -176,11 +187,11 @@ namespace Ralvelia.Tests
 			first.game.last_played_doy = 0;
 			first.game.game_skips = 4;
 			first.game.SaveToDevice();
-			var sim = new Sim(first.dir, true).Key(KeyCode.U).Wait(1.5f);
+			var sim = new Sim(first.dir).Wait(1.5f);
 			Assert.Equal(5, sim.game.game_skips);
 			Assert.True(sim.Popup("1 FREE AD SKIP ADDED! (5 TOTAL)"));
 			sim.game.SaveToDevice();
-			var later = new Sim(first.dir, true).Key(KeyCode.U).Wait(1.5f);
+			var later = new Sim(first.dir).Wait(1.5f);
 			Assert.Equal(5, later.game.game_skips);
 		}
 

@@ -6,9 +6,9 @@ namespace Ralvelia.Tests
 	public class PlayTests
 	{
 		// A returning player presses PLAY and gets an empty, settled grid to set up.
-		static Sim Playing(bool editor = false)
+		static Sim Playing()
 		{
-			var sim = Sim.Returning(editor).Press(0).Wait(2);
+			var sim = Sim.Returning().Press(0).Wait(2);
 			Assert.Equal(GameState.GS_GAMEPLAY, sim.game.game_state);
 			Assert.Equal(GameplayState.GAMEPLAY, sim.game.gameplay_state);
 			sim.game.grid.DestroyAllBlocks();
@@ -239,7 +239,9 @@ namespace Ralvelia.Tests
 		[Fact]
 		public void SpeedModeDropsALineWhenTheMoveTimerRunsOut()
 		{
-			var sim = Sim.Returning().Press(1).Wait(2);
+			var sim = Sim.Returning();
+			sim.game.speed_unlocked = true;
+			sim.Press(1).Wait(2);
 			Assert.True(sim.game.speed_mode);
 			sim.game.grid.DestroyAllBlocks();
 			sim.game.difficulty = 2;
@@ -264,8 +266,7 @@ namespace Ralvelia.Tests
 		[Fact]
 		public void WithUltimateModeOffTheAdCountdownShowsAnInterstitialAndPlayGoesOn()
 		{
-			var sim = Playing(true).Key(KeyCode.U);
-			Assert.False(sim.game.ultimate_mode);
+			var sim = Playing();
 			sim.game.game_skips = 0;
 			sim.game.ad_timer = RGame.AD_TIMER + 1;
 			sim.game.ad_timer_moves = 0;
