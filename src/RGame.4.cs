@@ -640,7 +640,8 @@ namespace Ralvelia
       g = Mathf.Cos (b);
       
       // Requires at least 21 free quads before the first segment. The number actually written is
-      // roughly (a2 - a1) / ARC_SEGMENT rounded up, and never fewer than one.
+      // roughly (a2 - a1) / ARC_SEGMENT rounded up, and never fewer than one; the arc is cut short
+      // when the buffer fills.
       if(quadIndex < numTotalQuads -20)
       {
         // The do-while emits one quad even when a2 <= a1, and that quad runs from a1 back to a2.
@@ -698,7 +699,7 @@ namespace Ralvelia
         UVs[idx + 1].y = cur_atlas.left_top[tex_index].y;
         
         quadIndex++;
-        } while(!group);
+        } while(!group && quadIndex < numTotalQuads);
       }
     }
 

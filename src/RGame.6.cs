@@ -1222,7 +1222,7 @@ namespace Ralvelia {
 
         public void AudioPlayCycle()
         {
-            audio.PlayCue((int)(SoundEffect.MENU_DENY), 0.4f);
+            audio.PlayCue((int)(SoundEffect.MENU_CYCLE), 0.4f);
             audio.PlayCue((int)(SoundEffect.MENU_ACTIVATE), 0.6f, 0.25f);
         }
     }

@@ -272,6 +272,9 @@ namespace Ralvelia
 						// With the main save marked invalid, main menu button 0 leads to the
 						// starting-level menu once the rank is at least 1.
 						grid_save_main.is_valid = false;
+						advance_score = 0;
+						advance_blocks = 0;
+						advance_diff = 0;
 						tutorial_state = TutorialState.START;
 
 						// Clears the first 9 tutorial flags, so tut_shown must hold at least 9

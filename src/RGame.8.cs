@@ -120,12 +120,12 @@ namespace Ralvelia{
             }
         }
         public void ForcePreviousAchievements(){
-            // Reports are skipped in the editor and before sign-in, and achieve_complete needs at
-            // least 10 entries.
+            // Reports are skipped in the editor and before sign-in, and achieve_complete and
+            // google_ach need at least 10 entries.
             if(GameServicesActive() && ! Application.isEditor){
                 for(int i=0; i<10; i++){
                     if(achievements.achieve_complete[i]){
-                        string gpgs_id = "SLYDRIS2_" + ((AchieveType)i).ToString();
+                        string gpgs_id = google_ach[i];
                         Social.ReportProgress(gpgs_id, 100.0f, null);
                     }
                 }

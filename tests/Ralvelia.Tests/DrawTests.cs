@@ -52,7 +52,7 @@ namespace Ralvelia.Tests
 		}
 
 		[Fact]
-		public void TextWritesOneQuadForEachCharacterThatIsNoSpace()
+		public void TextWritesOneQuadForEachCharacterThatIsNoSpaceAndArcsStopAtTheBufferEnd()
 		{
 			var g = Sim.Returning().game;
 			g.StartDrawing(g.url_overlay);
@@ -64,6 +64,13 @@ namespace Ralvelia.Tests
 			Assert.Equal(15f, g.vertices[2].x - g.vertices[0].x, 3);
 			g.EndDrawing();
 			Assert.Equal(3 * 6, g.url_overlay.mesh.triangles.Length);
+
+			// A full circle needs 32 segments; with 21 quads left it ends at the buffer's end.
+			g.StartDrawing(g.url_overlay);
+			g.quadIndex = g.numTotalQuads - 21;
+			g.DrawArc(Vector2.zero, 50f, 0f, RGame.DEGREES_360, 5f, Color.white, (int)AtlasIndex0.SOLID);
+			Assert.Equal(g.numTotalQuads, g.quadIndex);
+			g.EndDrawing();
 		}
 
 		[Fact]

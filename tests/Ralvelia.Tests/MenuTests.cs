@@ -106,9 +106,15 @@ namespace Ralvelia.Tests
 
 			sim.Press(9).Wait(1);
 			Assert.Equal(GameState.GS_OPTIONS, sim.game.game_state);
+			// Left over from a game started at a later level.
+			sim.game.advance_score = 1000;
+			sim.game.advance_blocks = 600;
+			sim.game.advance_diff = 1;
 			sim.Press(7).Wait(1).Press(0).Wait(1.5f);
 			Assert.Equal(GameState.GS_GAMEPLAY, sim.game.game_state);
 			Assert.Equal(TutorialState.GO_1, sim.game.tutorial_state);
+			Assert.Equal(0, sim.game.game_score);
+			Assert.Equal(0, sim.game.difficulty);
 			Assert.True(sim.Popup("HOW TO PLAY"));
 		}
 

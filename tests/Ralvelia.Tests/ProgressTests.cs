@@ -58,6 +58,11 @@ namespace Ralvelia.Tests
 			Assert.Equal(300, sim.game.game_gems);
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "Achievement completed: EXPERIENCE"));
 			Assert.Equal(100.0, PlayGamesPlatform.Instance.progress[sim.game.google_ach[(int)AchieveType.EXPERIENCE]]);
+
+			// The catch-up reports completed achievements under the same ids.
+			PlayGamesPlatform.Instance.progress.Clear();
+			sim.game.ForcePreviousAchievements();
+			Assert.Equal(100.0, PlayGamesPlatform.Instance.progress[sim.game.google_ach[(int)AchieveType.EXPERIENCE]]);
 		}
 
 		[Fact]
