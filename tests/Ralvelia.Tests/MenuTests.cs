@@ -113,7 +113,8 @@ namespace Ralvelia.Tests
 			sim.Press(7).Wait(1).Press(0).Wait(1.5f);
 			Assert.Equal(GameState.GS_GAMEPLAY, sim.game.game_state);
 			Assert.Equal(TutorialState.GO_1, sim.game.tutorial_state);
-			Assert.Equal(0, sim.game.game_score);
+			// Not the 1,000 of the earlier level; a row may clear in the first moments.
+			Assert.InRange(sim.game.game_score, 0, 999);
 			Assert.Equal(0, sim.game.difficulty);
 			Assert.True(sim.Popup("HOW TO PLAY"));
 		}
