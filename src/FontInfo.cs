@@ -4,7 +4,7 @@ namespace Ralvelia{
     public class FontInfo{
         public const int NUM_TEXT_CHARS = 256;
         public int char_res_w, char_res_h, char_height, char_base;
-        public CharacterInfo[] char_infos = new CharacterInfo[256];
+        public CharacterInfo[] char_infos = new CharacterInfo[NUM_TEXT_CHARS];
         public Vector2[] text_left_top, text_right_bottom, text_width_height, text_offset;
         public float[] text_advance;
 

@@ -35,9 +35,9 @@ namespace Ralvelia{
 				sin2 = sin1;
 				cos2 = cos1;
 				
-				// 0.19634955 is PI/16 (11.25 degrees) per segment. Sin feeds x and cos feeds y, so
+				// DEGREES_ARC360 is PI/16 (11.25 degrees) per segment. Sin feeds x and cos feeds y, so
 				// angle 0 points to +y in vertex space and the angle grows towards +x.
-				a1 = (i + 1) * 0.19634955f;
+				a1 = (i + 1) * DEGREES_ARC360;
 				
 				sin1 = Mathf.Sin(a1);
 				cos1 = Mathf.Cos(a1);
@@ -99,7 +99,7 @@ namespace Ralvelia{
 				sin2 = sin1;
 				cos2 = cos1;
 				
-				a1 = (i + 1) * 0.19634955f + rot_offset;
+				a1 = (i + 1) * DEGREES_ARC360 + rot_offset;
 				
 				sin1 = Mathf.Sin(a1);
 				cos1 = Mathf.Cos(a1);
@@ -211,18 +211,18 @@ namespace Ralvelia{
 			sin1 = Mathf.Sin(angle);
 			cos1 = Mathf.Cos(angle);
 			
-			if(quadIndex >= numTotalQuads - 8){ //if run out of the space stop drawing
+			if(quadIndex >= numTotalQuads - ARC90_SEGMENTS){ //if run out of the space stop drawing
 				return;
 			}
 			
 			// Eight steps of PI/16 give exactly 90 degrees, starting at a1.
-			for(int i=0; i<8; i++){
+			for(int i=0; i<ARC90_SEGMENTS; i++){
 				
 				a2 = angle;				
 				sin2 = sin1;
 				cos2 = cos1;
 				
-				angle = a1 + (i + 1) * 0.19634955f;
+				angle = a1 + (i + 1) * DEGREES_ARC90;
 				
 				sin1 = Mathf.Sin(angle);
 				cos1 = Mathf.Cos(angle);
@@ -269,9 +269,9 @@ namespace Ralvelia{
 			
 			// The ring spans from rotation - segments * PI/16 to rotation + segments * PI/16,
 			// drawn as 2 * segments quads. The starting edge alpha is 0 or 1 depending on how
-			// segments compares with ROWS.
-			a1 = rotation - segments * 0.19634955f;
-			if(segments < ROWS){
+			// segments compares with half of ARC360_SEGMENTS.
+			a1 = rotation - segments * DEGREES_ARC360;
+			if(segments < ARC360_SEGMENTS / 2){
 				alpha1 = 0;	
 			}
 			else{
@@ -301,7 +301,7 @@ namespace Ralvelia{
 					alpha1 = Mathf.Min(1f, (1f - Mathf.Abs(((float)(i+1)/(float)segments)))/pinch);
 				}	
 				
-				a1 = rotation + (i + 1) * 0.19634955f;
+				a1 = rotation + (i + 1) * DEGREES_ARC360;
 				
 				sin1 = Mathf.Sin(a1);
 				cos1 = Mathf.Cos(a1);
@@ -870,10 +870,10 @@ namespace Ralvelia{
 				scores = scores_spd;
 			}
 			
-			// The list is expected to be sorted from highest to lowest with 20 entries. The first
+			// The list is expected to be sorted from highest to lowest with MAX_SCORES entries. The first
 			// strictly smaller entry is replaced, so a tie goes below the existing equal score. A
 			// score no higher than every entry is dropped.
-			for(int i=0; i<20; i++){
+			for(int i=0; i<MAX_SCORES; i++){
 				if(scr > scores[i]){
 					InsertScore(i, scr, scores);
 					return;
@@ -891,7 +891,7 @@ namespace Ralvelia{
 			
 			// This shifts entries index through 18 down one place, dropping the 20th, then writes
 			// scr at index.
-			for(int i=19; i > index - 1; i--){
+			for(int i=MAX_SCORES-1; i > index - 1; i--){
 				if(index != i){
 					scores[i] = scores[i-1];
 				}

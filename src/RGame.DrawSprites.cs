@@ -129,9 +129,9 @@ namespace Ralvelia{
 		/// </summary>
 		public void InitAtlasUVs(){
 			//atlas 0
-			atlas = new GameAtlas[1];
+			atlas = new GameAtlas[NUM_ATLASES];
 
-			for(int i = 0; i<1; i++){
+			for(int i = 0; i<NUM_ATLASES; i++){
 				atlas[i] = new GameAtlas();
 			}
 
@@ -146,8 +146,8 @@ namespace Ralvelia{
 			}
 
 			//font 0
-			font = new FontInfo[1];
-			for(int i = 0; i<1; i++){
+			font = new FontInfo[NUM_FONTS];
+			for(int i = 0; i<NUM_FONTS; i++){
 				font[i] = new FontInfo();
 			}
 

@@ -56,7 +56,7 @@ namespace Ralvelia
 				}
 				break;
 			case 1: // ads options
-				if(InputPressComplete(InputButtonType.UI_SELECT) && menu_selection == 9)
+				if(InputPressComplete(InputButtonType.UI_SELECT) && menu_selection == BACK_INDEX)
 				{
 					menu_state = 0;
 					menu_timer = -0.5f;

@@ -80,7 +80,7 @@ namespace Ralvelia
 						ui_front.DestroyAllButType(UIElementType.GAME_TITLE);
 						AudioPlaySelect();
 						break;
-					case 9:
+					case BACK_INDEX:
 						menu_state = 2;
 						menu_timer = 0;
 						AudioPlaySelect();
@@ -104,7 +104,7 @@ namespace Ralvelia
 								// can be skipped. Only the chosen rank's cost is charged.
 								game_rank = (GameRank)(menu_selection - 30);
 								UseGems(rank_cost[menu_selection - 30]);
-								CreatePopup("YOU HAVE BECOME A SLYDRIS " + game_rank + "!", "EXPERIENCE UPGRADE", 4f, -300f);
+								CreatePopup("YOU HAVE BECOME A SLYDRIS " + game_rank + "!", "EXPERIENCE UPGRADE", 4f, POPUP_OFFSET);
 								if(game_rank == GameRank.LEGEND)
 								{
 									UnlockSpeedMode();
@@ -116,7 +116,7 @@ namespace Ralvelia
 							}
 							else
 							{
-								CreatePopup("NOT ENOUGH GEMS", string.Empty, 2.5f, -300f);
+								CreatePopup("NOT ENOUGH GEMS", string.Empty, 2.5f, POPUP_OFFSET);
 								AudioPlayNegative();
 							}
 						}
@@ -148,13 +148,13 @@ namespace Ralvelia
 								}
 								mt_unlocked[new_id] = true;
 								UseGems(mt_cost[new_id]);
-								CreatePopup(GetTrackName(new_id) + " ACTIVATED!", "NEW MUSIC TRACK", 4f, -300f);
+								CreatePopup(GetTrackName(new_id) + " ACTIVATED!", "NEW MUSIC TRACK", 4f, POPUP_OFFSET);
 								achievements.AchieveMax(Achievement.MUSIC_COLLECTOR, 1);
 								AudioPlaySelect();
 							}
 							else
 							{
-								CreatePopup("NOT ENOUGH GEMS", string.Empty, 2.5f, -300f);
+								CreatePopup("NOT ENOUGH GEMS", string.Empty, 2.5f, POPUP_OFFSET);
 								AudioPlayNegative();
 							}
 						}
@@ -177,14 +177,14 @@ namespace Ralvelia
 								cp_unlocked[new_id] = true;
 								UseGems(cp_cost[new_id]);
 								AddBGFlash(0.8f);
-								CreatePopup(GetColorName(new_id) + " ACTIVATED!", "NEW COLOR SCHEME", 4f, -300f);
+								CreatePopup(GetColorName(new_id) + " ACTIVATED!", "NEW COLOR SCHEME", 4f, POPUP_OFFSET);
 								UpdateColors();
 								achievements.AchieveMax(Achievement.COLOR_SCHEMER, 1);
 								AudioPlaySelect();
 							}
 							else
 							{
-								CreatePopup("NOT ENOUGH GEMS", string.Empty, 2.5f, -300f);
+								CreatePopup("NOT ENOUGH GEMS", string.Empty, 2.5f, POPUP_OFFSET);
 								AudioPlayNegative();
 							}
 						}
@@ -313,7 +313,7 @@ namespace Ralvelia
 							opened_newsletter = true;
 							AddBGFlash(0.8f);
 							AddGems(50);
-							CreatePopup("HERE'S 50 GEMS FOR CHECKING IT OUT!", "RALVELIA NEWSLETTER", 3f, -300f);
+							CreatePopup("HERE'S 50 GEMS FOR CHECKING IT OUT!", "RALVELIA NEWSLETTER", 3f, POPUP_OFFSET);
 						}
 						else
 						{
@@ -327,7 +327,7 @@ namespace Ralvelia
 						AudioPlayCycle();
 						AddBGFlash(0.5f);
 						break;
-					case 9:
+					case BACK_INDEX:
 						menu_state = 0;
 						menu_timer = -0.5f;
 						next_game_state = GameState.GS_OPTIONS;
@@ -478,7 +478,7 @@ namespace Ralvelia
 							EasyMobile.Sharing.ShareImage(game_manager.gif_path, caption + share_platform_string);
 							AudioPlaySelect();
 							break;
-						case 9:
+						case BACK_INDEX:
 						    // Clears the shadow that was turned on when the menu opened.
 						    popup_shadow = false;
 						    menu_state = 2;
@@ -556,7 +556,7 @@ namespace Ralvelia
 							ui_front.DestroyAll();
 							AudioPlaySelect();
 							break;
-						case 9:
+						case BACK_INDEX:
 							menu_state = 0;
 							menu_timer = 0;
 							next_game_state = GameState.GS_MAIN_MENU;
@@ -598,7 +598,7 @@ namespace Ralvelia
 							ShowGSLeaderboard();
 							AudioPlaySelect();
 							break;
-						case 9:
+						case BACK_INDEX:
 							menu_state = 0;
 							menu_timer = 0;
 							next_game_state = GameState.GS_MAIN_MENU;
@@ -679,8 +679,8 @@ namespace Ralvelia
 					if(!HasPlayedToday() && !ultimate_mode)
 					{
 						// The free daily skip is capped at 20 in total.
-						game_skips = Mathf.Min(20, game_skips + 1);
-						CreatePopup("1 FREE AD SKIP ADDED! (" + game_skips + " TOTAL)", "WELCOME BACK!", 5f, -300f);
+						game_skips = Mathf.Min(AD_SKIP_LIMIT, game_skips + 1);
+						CreatePopup("1 FREE AD SKIP ADDED! (" + game_skips + " TOTAL)", "WELCOME BACK!", 5f, POPUP_OFFSET);
 					}
 				}
 				break;
@@ -779,19 +779,19 @@ namespace Ralvelia
 					if(ad_bonuses >= AD_BONUS_LIMIT)
 					{
 						AddSkips(); 
-						CreatePopup("AD SKIPS UPDATED (" + game_skips + " TOTAL)", "WATCHING COMPLETE", 3f, -300f);
+						CreatePopup("AD SKIPS UPDATED (" + game_skips + " TOTAL)", "WATCHING COMPLETE", 3f, POPUP_OFFSET);
 					}
 					else
 					if(ultimate_mode)
 					{
-						AddGems(50);
-						CreatePopup("50 GEMS ADDED", "WATCHING COMPLETE", 3f, -300f);
+						AddGems(ULTIMATE_GEMS);
+						CreatePopup("50 GEMS ADDED", "WATCHING COMPLETE", 3f, POPUP_OFFSET);
 					}
 					else
 					{
-						AddGems(10);
+						AddGems(NORMAL_GEMS);
 						AddSkips();
-						CreatePopup("GEMS ADDED, AD SKIPS UPDATED (" + game_skips + " TOTAL)", "WATCHING COMPLETE", 3f, -300f);
+						CreatePopup("GEMS ADDED, AD SKIPS UPDATED (" + game_skips + " TOTAL)", "WATCHING COMPLETE", 3f, POPUP_OFFSET);
 					}
 					ad_bonuses++;
 					AnalyticsEvent0("ad_finish_main");
@@ -838,7 +838,7 @@ namespace Ralvelia
 						menu_timer = 0;
 						break;
 					case IAPStatus.FAILED:
-						CreatePopup("PURCHASE CANCELLED", string.Empty, 3f, -300f);
+						CreatePopup("PURCHASE CANCELLED", string.Empty, 3f, POPUP_OFFSET);
 						AnalyticsEvent0("iap_failed");
 						iap_status = IAPStatus.NONE;
 						menu_state = 1;
@@ -1021,8 +1021,8 @@ namespace Ralvelia
 							// Spending a skip restarts the cycle: ad_timer at zero, 10 moves of
 							// delay, then a 5-move countdown.
 							ad_timer = 0;
-							ad_timer_moves = 10;
-							ad_countdown_moves = 5;
+							ad_timer_moves = AD_MOVE_TIMER_MIN;
+							ad_countdown_moves = AD_MOVE_COUNT;
 							countdown_showing = false;
 							audio.PlayCue(MusicCue.ZOOP_3, 0.7f, 0.25f);
 							audio.PlayCue(MusicCue.YES_3, 0.6f, 0.25f);

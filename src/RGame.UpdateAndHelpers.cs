@@ -394,7 +394,7 @@ namespace Ralvelia {
         }
         
         // UI Elements
-        public void CreatePopup(string s1, string s2, float timer = 3.0f, float offset = -300f, bool remove_popups = true)
+        public void CreatePopup(string s1, string s2, float timer = 3.0f, float offset = POPUP_OFFSET, bool remove_popups = true)
         {
             // Existing minor popups are cleared by default so that only the newest one shows.
             if (remove_popups)
@@ -603,7 +603,7 @@ namespace Ralvelia {
                 if (game_skips > 18)
                 {
                     skips = 1;
-                    if (game_skips >= 20)
+                    if (game_skips >= AD_SKIP_LIMIT)
                     {
                         skips = 0;
                     }
@@ -615,8 +615,8 @@ namespace Ralvelia {
         public void AddSkips()
         {
             int amt = WatchSkipCount();
-            // Skips are capped at 20. For example, 17 + 3 = 20.
-            game_skips = Mathf.Min(20, game_skips + amt);
+            // Skips are capped at AD_SKIP_LIMIT. For example, 17 + 3 = 20.
+            game_skips = Mathf.Min(AD_SKIP_LIMIT, game_skips + amt);
             skip_flash = Mathf.Min(3f, skip_flash + 1.5f);
         }
         
@@ -727,11 +727,11 @@ namespace Ralvelia {
                     // Row i glows most when the cycle equals i + 5. The glow fades linearly to
                     // nothing 5 units away, for example to 0.6 × wfx_str at 2 units.
                     float temp = Mathf.Abs(wfx_cycle - 5f - i);
-                    if (temp < 5f)
+                    if (temp < WFX_RANGE)
                     {
-                        temp = (1f - (temp / 5f)) * wfx_str;
+                        temp = (1f - (temp / WFX_RANGE)) * wfx_str;
                         // The grid is walked as 8 columns by ROWS rows, indexed [column, row].
-                        for (int j = 0; j < 8; j++)
+                        for (int j = 0; j < COLS; j++)
                         {
                             if (grid.blocks[j, i].alive)
                             {
@@ -837,7 +837,7 @@ namespace Ralvelia {
             {
                 a2 -= DEGREES_360;
             }
-            else if (a2 < -3.1415927f)
+            else if (a2 < -DEGREES_180)
             {
                 a2 += DEGREES_360;
             }
@@ -1059,7 +1059,7 @@ namespace Ralvelia {
                             // The first session on a new day grants one skip, capped at 20.
                             if (!HasPlayedToday())
                             {
-                                game_skips = Mathf.Min(20, game_skips + 1);
+                                game_skips = Mathf.Min(AD_SKIP_LIMIT, game_skips + 1);
                             }
                         }
                         else

@@ -96,12 +96,8 @@ public partial class RGame {
 	public Vector2[] block_cornerL4 = { new Vector2(CZ,CZ),new Vector2(CZ,-CZ), new Vector2(-CZ,-CZ),    new Vector2(-CZ,CZ), new Vector2(-CZ,CZ), new Vector2(-CZ,CZ), new Vector2(CZ,CZ) };
 
 
-	/// <summary>
-	/// The literal 20 matches MAX_SCORES but is not tied to it. Changing MAX_SCORES will not resize
-	/// these arrays.
-	/// </summary>
-	public int[] scores_nrml = new int[20];
-	public int[] scores_spd = new int[20];
+	public int[] scores_nrml = new int[MAX_SCORES];
+	public int[] scores_spd = new int[MAX_SCORES];
 	
 	// Atlases, fonts file IDs.
 
@@ -380,7 +376,7 @@ public partial class RGame {
 	/// <summary>
 	/// Starts at AD_MOVE_TIMER_MIN.
 	/// </summary>
-	public int ad_timer_moves = 10;
+	public int ad_timer_moves = AD_MOVE_TIMER_MIN;
 	public const int AD_MOVE_TIMER_MIN = 10;
 	public const int AD_MOVE_COUNT = 5;
 	
@@ -497,7 +493,7 @@ public partial class RGame {
 		/// <summary>
 		/// Starts at AD_MOVE_COUNT.
 		/// </summary>
-		public int ad_countdown_moves = 5;
+		public int ad_countdown_moves = AD_MOVE_COUNT;
 
 		public bool[] popup_slot = new bool[4];
 		
@@ -540,15 +536,14 @@ public partial class RGame {
 
 	public const int MAX_MSP=40;
 	/// <summary>
-	/// The literal 40 matches MAX_MSP. The constructor replaces this array with one sized by
-	/// MAX_MSP.
+	/// The constructor replaces this array with a new one of the same size.
 	/// </summary>
-	public MSParticle[] msp = new MSParticle[40];
+	public MSParticle[] msp = new MSParticle[MAX_MSP];
 	public const float BOSZ=10.0f;
 	/// <summary>
-	/// Four offsets of ±10 on each axis, one per quadrant.
+	/// Four offsets of ±BOSZ on each axis, one per quadrant.
 	/// </summary>
-	public Vector2[] breaker_offset = { new Vector2(-10.0f,-10.0f),new Vector2(-10.0f,10.0f),new Vector2(10.0f,-10.0f),new Vector2(10.0f,10.0f) };
+	public Vector2[] breaker_offset = { new Vector2(-BOSZ,-BOSZ),new Vector2(-BOSZ,BOSZ),new Vector2(BOSZ,-BOSZ),new Vector2(BOSZ,BOSZ) };
 
 	public string[] google_lb = { "YOUR_LEADERBOARD_ID_1" , "YOUR_LEADERBOARD_ID_2" };
 	/// <summary>

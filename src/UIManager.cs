@@ -199,23 +199,23 @@ namespace Ralvelia
 					r6.Select(i => Cost((int)game.game_rank >= i, game.rank_cost[i])).ToArray(), 30 + (int)game.game_rank);
 				y = Grid(y, 2, new int[] { 7, 8 }, new string[] { "MORE INFO", "ADS" }, null);
 				// Quitting to the menu is offered only from a paused game.
-				int[] back = game.paused ? new int[] { 6, 9 } : new int[] { 9 };
+				int[] back = game.paused ? new int[] { 6, RGame.BACK_INDEX } : new int[] { RGame.BACK_INDEX };
 				Grid(y, back.Length, back, game.paused ? new string[] { "QUIT TO MENU", "BACK" } : new string[] { "BACK" }, null);
 				break;
 			case UIElementType.OPTIONS_AD_MENU:
 				y = Heading("ADS", y);
 				y = Heading("AD SKIPS: " + game.game_skips, y);
 				y = Heading("ULTIMATE MODE: " + OnOff(game.ultimate_mode), y);
-				Grid(y, 1, new int[] { 9 }, new string[] { "BACK" }, null);
+				Grid(y, 1, new int[] { RGame.BACK_INDEX }, new string[] { "BACK" }, null);
 				break;
 			case UIElementType.MORE_INFO_MENU:
 				y = Heading("MORE INFO", y);
-				Grid(y, 1, new int[] { 0, 1, 2, 3, 4, 9 }, new string[] { "RESTART TUTORIAL", "RATE THE GAME", "MORE GAMES", "NEWSLETTER", "LOW POWER MODE", "BACK" },
+				Grid(y, 1, new int[] { 0, 1, 2, 3, 4, RGame.BACK_INDEX }, new string[] { "RESTART TUTORIAL", "RATE THE GAME", "MORE GAMES", "NEWSLETTER", "LOW POWER MODE", "BACK" },
 					new string[] { "", "", "", game.opened_newsletter ? "" : "+50 GEMS", OnOff(game.low_power_mode), "" });
 				break;
 			case UIElementType.SHARE_MENU:
 				y = Heading("SHARE", y);
-				Grid(y, 1, new int[] { 1, 2, 3, 9 }, new string[] { "EXPORT GIF", "SHARE LINK", "SHARE GIF", "BACK" },
+				Grid(y, 1, new int[] { 1, 2, 3, RGame.BACK_INDEX }, new string[] { "EXPORT GIF", "SHARE LINK", "SHARE GIF", "BACK" },
 					new string[] { game.gif_export_started ? (int)(game.game_manager.gif_progress * 100f) + "%" : "", "", "", "" });
 				break;
 			case UIElementType.SCORE_ADVANCE_MENU:
@@ -223,7 +223,7 @@ namespace Ralvelia
 				var a6 = Enumerable.Range(0, 6);
 				y = Grid(y, 2, a6.ToArray(), a6.Select(i => "SCORE " + game.ConvertToScore2(game.advance_start_score[i])).ToArray(),
 					a6.Select(i => game.advance_start_diff[i] + " DIFFICULTY").ToArray());
-				Grid(y, 1, new int[] { 9 }, new string[] { "BACK" }, null);
+				Grid(y, 1, new int[] { RGame.BACK_INDEX }, new string[] { "BACK" }, null);
 				break;
 			case UIElementType.HIGH_SCORE_MENU:
 				y = Heading("HIGH SCORES", y);
@@ -235,7 +235,7 @@ namespace Ralvelia
 					Text((i + 1) + ". " + game.ConvertToScore2(game.scores_nrml[i]), origin + new Vector2(-PANEL_W * 0.5f, y), 8f, game.C_white);
 					Text((i + 1) + ". " + game.ConvertToScore2(game.scores_spd[i]), origin + new Vector2(PANEL_W * 0.5f, y), 8f, game.C_white);
 				}
-				Grid(y, 1, new int[] { 1, 9 }, new string[] { "ONLINE LEADERBOARD", "BACK" }, null);
+				Grid(y, 1, new int[] { 1, RGame.BACK_INDEX }, new string[] { "ONLINE LEADERBOARD", "BACK" }, null);
 				break;
 			case UIElementType.PAUSE_MENU:
 				Quad(origin, PANEL_W + 10f, 200f, game.C_ui1);
