@@ -480,7 +480,7 @@ namespace Ralvelia {
             if ((int)tutorial_state > (int)TutorialState.GO_1 && !tut_shown[(int)tut_type] && !ui_front.TypeExists(UIElementType.TUTORIAL_POPUP))
             {
                 tut_shown[(int)tut_type] = true;
-                float timer = BOSZ;
+                float timer = 10f;
 
                 switch (tut_type)
                 {
@@ -505,9 +505,8 @@ namespace Ralvelia {
 
         public string GetScoreAwesomeness(int combo)
         {
-            // The top tier uses DBG_MAX, so scores at or above it take precedence over the 400
-            // tier.
-            if (combo >= DBG_MAX)
+            // Scores at or above the top tier's 500 take precedence over the 400 tier.
+            if (combo >= 500)
             {
                 return "INCONCEIVABLE";
             }
@@ -1134,7 +1133,7 @@ namespace Ralvelia {
 
                 if (Input.GetKeyDown(KeyCode.A))
                 {
-                    AddGems(DBG_MAX);
+                    AddGems(500);
                 }
                 
                 if (Input.GetKeyDown(KeyCode.U))

@@ -573,8 +573,8 @@ public partial class RGame {
 		// created.
 		audio = game_manager.audio_layer_script;
 
-		// Capacity is DBG_MAX (500). The front and additive managers get 3000 each.
-		pm_back = new ParticleManager(this,DBG_MAX);
+		// Capacity is 500. The front and additive managers get 3000 each.
+		pm_back = new ParticleManager(this,500);
 		pm_front = new ParticleManager(this,3000);
 		pm_add = new ParticleManager(this,3000);
 

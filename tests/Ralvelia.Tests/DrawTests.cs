@@ -120,7 +120,7 @@ namespace Ralvelia.Tests
 			Assert.Equal(-0.2f, g.AngleDiff(0.1f, -0.1f), 4);
 			Assert.Equal(0.2f, g.AngleDiff(RGame.DEGREES_360 - 0.1f, 0.1f), 4);
 			Assert.Equal("NICE", g.GetScoreAwesomeness(44));
-			Assert.Equal("INCONCEIVABLE", g.GetScoreAwesomeness(RGame.DBG_MAX));
+			Assert.Equal("INCONCEIVABLE", g.GetScoreAwesomeness(500));
 			g.game_skips = 18;
 			Assert.Equal(2, g.WatchSkipCount());
 			g.AddSkips();

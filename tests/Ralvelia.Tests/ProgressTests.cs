@@ -97,7 +97,7 @@ namespace Ralvelia.Tests
 			int gems = g.game_gems;
 			int difficulty = g.difficulty;
 			sim.Key(KeyCode.A).Key(KeyCode.U).Key(KeyCode.C).Key(KeyCode.L).Key(KeyCode.S).Key(KeyCode.F);
-			Assert.Equal(gems + RGame.DBG_MAX, g.game_gems);
+			Assert.Equal(gems + 500, g.game_gems);
 			Assert.True(g.ultimate_mode);
 			Assert.Equal(1, g.cp_active);
 			Assert.Equal((difficulty + 1) % 3, g.difficulty);
