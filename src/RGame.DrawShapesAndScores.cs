@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 namespace Ralvelia{
 	public partial class RGame{
@@ -8,18 +7,17 @@ namespace Ralvelia{
 
 		/* -- Inverted Arc --*/
 		public void DrawArc360Inverted(Vector2 position, float radius, float thickness, Color c, int tex_index){
-			float a1 = 0, a2, sin1, sin2, cos1, cos2;
+			float a1 = 0, sin1, sin2, cos1, cos2;
 			int iiter = 0;
 			// The ring is 2 * thickness wide and centred on radius.
 			float r1 = radius - thickness;
 			float r2 = radius + thickness;
 
-			a1 = 0;
 			sin1 = Mathf.Sin(a1);
 			cos1 = Mathf.Cos(a1);
 			
 			// Drawing only happens when more than ARC360_SEGMENTS quads remain. With numTotalQuads
-			// = 100 and ARC360_SEGMENTS = 8, quadIndex must be 91 or less.
+			// = 100 and ARC360_SEGMENTS = 32, quadIndex must be 67 or less.
 			if(quadIndex >= numTotalQuads - ARC360_SEGMENTS){ //if run out of the space stop drawing
 				return;
 			}
@@ -31,7 +29,6 @@ namespace Ralvelia{
 
 			for(int i=0; i<ARC360_SEGMENTS; i++){
 
-				a2 = a1;				
 				sin2 = sin1;
 				cos2 = cos1;
 				
@@ -78,7 +75,7 @@ namespace Ralvelia{
 		}
 		/* -- Segmented Inverted Arc --*/
 		public void DrawArc360Segments(Vector2 position, float radius, float thickness, float rot_offset, Color c, int tex_index){
-			float a1, a2, sin1, sin2, cos1, cos2;
+			float a1, sin1, sin2, cos1, cos2;
 			int iiter = 0;
 			float r1 = radius - thickness;
 			float r2 = radius + thickness;
@@ -91,11 +88,7 @@ namespace Ralvelia{
 				return;
 			}
 
-			float x1 = (cur_atlas.left_top[tex_index].x + cur_atlas.right_bottom[tex_index].x)*0.5f;
-
-			
 			for(int i=0; i<ARC360_SEGMENTS; i++){
-				a2 = a1;				
 				sin2 = sin1;
 				cos2 = cos1;
 				
@@ -142,12 +135,11 @@ namespace Ralvelia{
 		}
 		/* -- Inverted Arc --*/
 		public void DrawArc360Inverted2(Vector2 position, float radius, float thickness, Color c, int tex_index){
-			float a1 = 0, a2, sin1, sin2, cos1, cos2;
+			float a1 = 0, sin1, sin2, cos1, cos2;
 			int iiter = 0;
 			float r1 = radius - thickness;
 			float r2 = radius + thickness;
 
-			a1 = 0;
 			sin1 = Mathf.Sin(a1);
 			cos1 = Mathf.Cos(a1);
 			
@@ -159,7 +151,6 @@ namespace Ralvelia{
 			
 			for(int i=0; i<ARC360_SEGMENTS2; i++){
 				
-				a2 = a1;				
 				sin2 = sin1;
 				cos2 = cos1;
 				
@@ -202,7 +193,7 @@ namespace Ralvelia{
 		}
 		/* -- 90 Degree Arc --*/
 		public void DrawArc90(Vector2 position, float radius, float a1, float thickness, Color c, int tex_index){
-			float angle, a2, sin1, sin2, cos1, cos2;
+			float angle, sin1, sin2, cos1, cos2;
 			int iiter = 0;
 			float r1 = radius - thickness;
 			float r2 = radius + thickness;
@@ -218,7 +209,6 @@ namespace Ralvelia{
 			// Eight steps of PI/16 give exactly 90 degrees, starting at a1.
 			for(int i=0; i<ARC90_SEGMENTS; i++){
 				
-				a2 = angle;				
 				sin2 = sin1;
 				cos2 = cos1;
 				
@@ -262,7 +252,7 @@ namespace Ralvelia{
 		
 		/* -- Ring with Variable Length --*/
 		public void DrawRingArc(Vector2 position, float rotation, float radius, float thickness, float pinch, int segments, Color c1, Color c2, int tex_index){
-			float a1, a2, alpha1, alpha2, sin1, sin2, cos1, cos2;
+			float a1, alpha1, alpha2, sin1, sin2, cos1, cos2;
 			int iiter = 0;
 			float r1 = radius - thickness;
 			float r2 = radius + thickness;
@@ -288,7 +278,6 @@ namespace Ralvelia{
 			for(int i=-segments; i<segments; i++){				
 				
 				alpha2 = alpha1;
-				a2 = a1;				
 				sin2 = sin1;
 				cos2 = cos1;	
 				
@@ -346,7 +335,7 @@ namespace Ralvelia{
 		}
 		/* -- Ring with Variable Length --*/
 		public void DrawRingVariable(Vector2 position, float rotation, float radius, float thickness, int segments, Color c1, Color c2, int tex_index){
-			float a1, a2, sin1, sin2, cos1, cos2;
+			float a1, sin1, sin2, cos1, cos2;
 			int iiter = 0;
 			float r1 = radius - thickness;
 			float r2 = radius + thickness;
@@ -367,7 +356,6 @@ namespace Ralvelia{
 			}
 			
 			for(int i=0; i<segments; i++){				
-				a2 = a1;				
 				sin2 = sin1;
 				cos2 = cos1;				
 							
@@ -841,9 +829,7 @@ namespace Ralvelia{
 			}
 		}
 		public void DrawPolyOutlineLoop(Vector2[] position, Color c, float thickness, int tex_index){
-			int i;
-			for(int li=0; li<position.Length; li++){
-				i = li;
+			for(int i=0; i<position.Length; i++){
 				// The last point joins back to the first. A single point gives one zero-length
 				// line.
 				DrawQuadLine(position[i%position.Length], position[(i+1) % position.Length], thickness, c, tex_index);
@@ -882,12 +868,6 @@ namespace Ralvelia{
 		}
 		
 		private void InsertScore(int index, int scr, int[] scores){
-			
-			DateTime date = DateTime.Now;
-			
-			int yr = date.Year;
-			int  mnth = date.Month;
-			int day = date.Day;
 			
 			// This shifts entries index through 18 down one place, dropping the 20th, then writes
 			// scr at index.

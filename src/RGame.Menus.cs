@@ -94,7 +94,7 @@ namespace Ralvelia
 						{							
 							// A rank at or below the current one does nothing: no gems are spent
 							// and no sound plays.
-							if((int)game_rank >= ((int)menu_selection - 30))
+							if((int)game_rank >= (menu_selection - 30))
 							{
 								// already have
 							}

@@ -282,8 +282,8 @@ namespace Ralvelia {
         public void MaybeRandomizeColors(bool force = false)
         {
             // The threshold advances only one COLOR_SWITCH step per call, and a forced switch
-            // leaves it untouched. For example, with COLOR_SWITCH 1000 and a threshold of 5000, a
-            // score of 5001 switches the palette and moves the threshold to 6000.
+            // leaves it untouched. For example, with COLOR_SWITCH 2000 and a threshold of 6000, a
+            // score of 6001 switches the palette and moves the threshold to 8000.
             if (game_score > target_color_switch_score || force)
             {
                 if (!force)
@@ -785,14 +785,13 @@ namespace Ralvelia {
 
         public bool RandomBool()
         {
-            float temp = Random.Range(0f, 1f);
-            return (temp < 0.5f) ? true : false;
+            return Random.Range(0f, 1f) < 0.5f;
         }
 
         public Vector2 RandomUnitVector()
         {
             // Angles are in radians. An angle of 0 gives the vector (0, −1).
-            float angle = (float)Random.Range(0f, DEGREES_360);
+            float angle = Random.Range(0f, DEGREES_360);
             return AngleToVector(angle);
         }
 
@@ -957,10 +956,6 @@ namespace Ralvelia {
 
             menu_timer = 0f;
             menu_state = 0;
-
-			Vector2 UI_TEST = new Vector2(140f, 80f);
-			Vector2 UI_ADjUST = new Vector2(-250f, -150f);
-			Vector2 TITLE_ADJUST = new Vector2(250f, 150f);
         }
 
         public void Update()

@@ -132,20 +132,20 @@ public partial class RGame {
 	// Convenience globals. These are added to soon after RGame creation.
 	
 	public const int ARC360_SEGMENTS = 32;
-	public const float DEGREES_ARC360 = (2.0f*Mathf.PI)/(float)ARC360_SEGMENTS;
+	public const float DEGREES_ARC360 = (2.0f*Mathf.PI)/ARC360_SEGMENTS;
 
 	public const int ARC360_SEGMENTS2 = 64;
 	/// <summary>
 	/// 2π/64 ≈ 0.098 rad per segment. This is twice the resolution of ARC360.
 	/// </summary>
-	public const float DEGREES_ARC3602 = (2.0f*Mathf.PI)/(float)ARC360_SEGMENTS2;
+	public const float DEGREES_ARC3602 = (2.0f*Mathf.PI)/ARC360_SEGMENTS2;
 
 	public const int ARC90_SEGMENTS = 8;
 	/// <summary>
 	/// This equals DEGREES_ARC360, 2π/32 ≈ 0.196 rad, which is 11.25°. That is also 90° split into
 	/// ARC90_SEGMENTS = 8 steps, so both readings agree.
 	/// </summary>
-	public const float DEGREES_ARC90 = (2.0f*Mathf.PI)/(float)ARC360_SEGMENTS;
+	public const float DEGREES_ARC90 = (2.0f*Mathf.PI)/ARC360_SEGMENTS;
 
 	/// <summary>
 	/// Hue runs 0..1 here: 0 is red, 0.33 is green, 0.66 is blue.
