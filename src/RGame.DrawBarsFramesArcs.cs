@@ -622,8 +622,8 @@ namespace Ralvelia
     //Draws an Arc
     public void DrawArc(Vector2 position, float radius, float a1, float a2, float thickness, Color c, int tex_index)
     {
-      float a, b, d, e, f, g;
-      bool group = false;
+      float angle, sin_start, sin_end, cos_start, cos_end;
+      bool last_segment = false;
       int idx = 0;
       
       // The band is 2 * thickness wide, centred on radius: radius 10 and thickness 2 give rings at
@@ -632,12 +632,12 @@ namespace Ralvelia
       float inner_ring = radius - thickness;
       float outer_ring = radius + thickness;
 
-      // Prime e and g with a1 so the first pass copies them into d and f as the start of the first
-      // segment.
-      b = a1;
+      // Prime sin_end and cos_end with a1 so the first pass copies them into sin_start and cos_start
+      // as the start of the first segment.
+      angle = a1;
 
-      e = Mathf.Sin (b);
-      g = Mathf.Cos (b);
+      sin_end = Mathf.Sin (angle);
+      cos_end = Mathf.Cos (angle);
       
       // Requires at least 21 free quads before the first segment. The number actually written is
       // roughly (a2 - a1) / ARC_SEGMENT rounded up, and never fewer than one; the arc is cut short
@@ -647,40 +647,39 @@ namespace Ralvelia
         // The do-while emits one quad even when a2 <= a1, and that quad runs from a1 back to a2.
         // ARC_SEGMENT must be positive, or with a2 > a1 the loop never reaches a2.
         do {
-          a = b;
-          b = a + ARC_SEGMENT;
+          angle += ARC_SEGMENT;
         
         // The last segment is clamped to end exactly on a2, so it can be shorter than ARC_SEGMENT.
         // Example: a span of 2.5 segments gives three quads, the third half as wide.
-        if(b >= a2) {
-          b = a2;
-          group = true;
+        if(angle >= a2) {
+          angle = a2;
+          last_segment = true;
         }
         
         // The end angle's sine and cosine become the next start's. Neighbouring quads therefore
         // share exact edge coordinates, and each boundary is computed only once.
-        d = e;
-        f = g;
+        sin_start = sin_end;
+        cos_start = cos_end;
         
-        e = Mathf.Sin (b);
-        g = Mathf.Cos (b);
+        sin_end = Mathf.Sin (angle);
+        cos_end = Mathf.Cos (angle);
         
         idx = quadIndex*4;
           
         // Sine drives x and cosine drives y, so angle 0 (radians) points toward +y and pi/2 toward
         // +x. Corners go end-outer, end-inner, start-inner, start-outer, which for a1 < a2 turns
         // the same way as the bar quads' corners.
-        vertices[idx + 3].x = position.x + d * outer_ring;
-        vertices[idx + 3].y = -position.y + f * outer_ring;
+        vertices[idx + 3].x = position.x + sin_start * outer_ring;
+        vertices[idx + 3].y = -position.y + cos_start * outer_ring;
 
-        vertices[idx + 2].x = position.x + d * inner_ring;
-        vertices[idx + 2].y = -position.y + f * inner_ring;
+        vertices[idx + 2].x = position.x + sin_start * inner_ring;
+        vertices[idx + 2].y = -position.y + cos_start * inner_ring;
           
-        vertices[idx + 1].x = position.x + e * inner_ring;
-        vertices[idx + 1].y = -position.y + g * inner_ring;
+        vertices[idx + 1].x = position.x + sin_end * inner_ring;
+        vertices[idx + 1].y = -position.y + cos_end * inner_ring;
 
-        vertices[idx].x = position.x + e * outer_ring;
-        vertices[idx].y = -position.y + g * outer_ring;
+        vertices[idx].x = position.x + sin_end * outer_ring;
+        vertices[idx].y = -position.y + cos_end * outer_ring;
           
         vertices[idx + 0].z = vertices[idx + 1].z = vertices[idx + 2].z = vertices[idx + 3].z = z_offset;
         colors[idx + 0] = colors[idx + 1] = colors[idx + 2] = colors[idx + 3] = c;
@@ -699,7 +698,7 @@ namespace Ralvelia
         UVs[idx + 1].y = cur_atlas.left_top[tex_index].y;
         
         quadIndex++;
-        } while(!group && quadIndex < numTotalQuads);
+        } while(!last_segment && quadIndex < numTotalQuads);
       }
     }
 

@@ -673,14 +673,14 @@ namespace Ralvelia {
 
                 // The u values use the same left and right fractions as the vertex edges, so the
                 // texture slice follows the geometry cut.
-                float temp_x = WeightedAverage(cur_atlas.left_top[tex_index].x, cur_atlas.right_bottom[tex_index].x, left);
-                float temp_y = WeightedAverage(cur_atlas.left_top[tex_index].x, cur_atlas.right_bottom[tex_index].x, right);
+                float u_left = WeightedAverage(cur_atlas.left_top[tex_index].x, cur_atlas.right_bottom[tex_index].x, left);
+                float u_right = WeightedAverage(cur_atlas.left_top[tex_index].x, cur_atlas.right_bottom[tex_index].x, right);
 
-                UVs[i].x = temp_x;
-                UVs[i + 1].x = temp_x;
+                UVs[i].x = u_left;
+                UVs[i + 1].x = u_left;
 
-                UVs[i + 2].x = temp_y;
-                UVs[i + 3].x = temp_y;
+                UVs[i + 2].x = u_right;
+                UVs[i + 3].x = u_right;
                 
 
                 UVs[i + 2].y = cur_atlas.left_top[tex_index].y;

@@ -231,16 +231,16 @@ namespace Ralvelia {
                     if (last_sample_pos < current_sample || force_random)
                     {
                         // Create temporary selection bool
-                        bool[] tb = new bool[5];
+                        bool[] candidates = new bool[5];
                         for (int i = 0; i < 5; i++)
-                            tb[i] = true;
+                            candidates[i] = true;
                         
                         // Remove current and past tracks
-                        tb[mt_active] = false;
+                        candidates[mt_active] = false;
                         if (random_prev_track1 >= 0)
-                            tb[random_prev_track1] = false;
+                            candidates[random_prev_track1] = false;
                         if (random_prev_track2 >= 0)
-                            tb[random_prev_track2] = false;
+                            candidates[random_prev_track2] = false;
                         // The history shifts before the pick, so the track just left becomes the
                         // newest "recent" entry.
                         random_prev_track2 = random_prev_track1;
@@ -250,7 +250,7 @@ namespace Ralvelia {
                         bool reroll = (Random.value < 0.5f);
                         for (int i = 0; i < 5; i++)
                         {
-                            if (tb[i])
+                            if (candidates[i])
                             {
                                 if (reroll)
                                 {
@@ -294,18 +294,18 @@ namespace Ralvelia {
                 if (randomize_colors)
                 { 
                     // Create temporary selection bool
-                    bool[] tb = new bool[5];
+                    bool[] candidates = new bool[5];
                     for (int i = 0; i < 5; i++)
-                        tb[i] = true;
+                        candidates[i] = true;
             
                     // Remove current and past options
-                    tb[cp_active] = false;
+                    candidates[cp_active] = false;
                     // The same exclusion and coin flip as the music shuffle apply here. At least
                     // two palettes remain, so one is always chosen.
                     if (random_prev_color1 >= 0)
-                        tb[random_prev_color1] = false;
+                        candidates[random_prev_color1] = false;
                     if (random_prev_color2 >= 0)
-                        tb[random_prev_color2] = false;
+                        candidates[random_prev_color2] = false;
                     random_prev_color2 = random_prev_color1;
                     random_prev_color1 = cp_active;
 
@@ -313,7 +313,7 @@ namespace Ralvelia {
                     bool reroll = (Random.value < 0.5f);
                     for (int i = 0; i < 5; i++)
                     {
-                        if (tb[i])
+                        if (candidates[i])
                         {
                             if (reroll)
                             {
@@ -1204,7 +1204,7 @@ namespace Ralvelia {
             // A menu_ui of -1 means no menu element exists.
             if (menu_ui > -1)
             {
-                ui_front.ui_element[menu_ui].anim_state3 = 1f;
+                ui_front.ui_element[menu_ui].flash = 1f;
             }
         }
 

@@ -15,7 +15,7 @@ namespace Ralvelia
 		public float alpha;
 		public float rotation;
 		// Flash set by FlashMenu, decays to 0.
-		public float anim_state3;
+		public float flash;
 	}
 
 	public class UIManager
@@ -83,7 +83,7 @@ namespace Ralvelia
 					e.timer = timer;
 					e.alpha = 1f;
 					e.rotation = 0f;
-					e.anim_state3 = 0f;
+					e.flash = 0f;
 					return i;
 				}
 			}
@@ -142,7 +142,7 @@ namespace Ralvelia
 						e.alive = false;
 					}
 				}
-				e.anim_state3 = Mathf.Max(0f, e.anim_state3 - RGame.FRAMETIME_ACTUAL * 2f);
+				e.flash = Mathf.Max(0f, e.flash - RGame.FRAMETIME_ACTUAL * 2f);
 				// A popup starts tilted by its rotation and settles upright.
 				e.rotation -= e.rotation * Mathf.Min(1f, RGame.FRAMETIME_ACTUAL * 4f);
 			}
@@ -162,7 +162,7 @@ namespace Ralvelia
 			origin = e.position;
 			// Timed elements fade out over their last FADE_TIME seconds.
 			alpha = e.alpha * ((e.timer >= 0f) ? Mathf.Min(1f, e.timer / RGame.FADE_TIME) : 1f);
-			flash = e.anim_state3;
+			flash = e.flash;
 			int first = game.quadIndex;
 			float y = TOP;
 
@@ -187,16 +187,16 @@ namespace Ralvelia
 				y = Grid(y, 2, new int[] { 2, 3 }, new string[] { "RANDOM COLORS", "RANDOM TRACKS" },
 					new string[] { OnOff(game.randomize_colors), OnOff(game.randomize_tracks) });
 				y = Heading("COLORS", y);
-				var n5 = Enumerable.Range(0, 5);
-				y = Grid(y, 3, n5.Select(i => 10 + i).ToArray(), n5.Select(i => game.GetColorName(i)).ToArray(),
-					n5.Select(i => Cost(game.cp_unlocked[i] || game.ultimate_mode, game.cp_cost[i])).ToArray(), 10 + game.cp_active);
+				var item_ids = Enumerable.Range(0, 5);
+				y = Grid(y, 3, item_ids.Select(i => 10 + i).ToArray(), item_ids.Select(i => game.GetColorName(i)).ToArray(),
+					item_ids.Select(i => Cost(game.cp_unlocked[i] || game.ultimate_mode, game.cp_cost[i])).ToArray(), 10 + game.cp_active);
 				y = Heading("MUSIC", y);
-				y = Grid(y, 3, n5.Select(i => 20 + i).ToArray(), n5.Select(i => game.GetTrackName(i)).ToArray(),
-					n5.Select(i => Cost(game.mt_unlocked[i] || game.ultimate_mode, game.mt_cost[i])).ToArray(), 20 + game.mt_active);
+				y = Grid(y, 3, item_ids.Select(i => 20 + i).ToArray(), item_ids.Select(i => game.GetTrackName(i)).ToArray(),
+					item_ids.Select(i => Cost(game.mt_unlocked[i] || game.ultimate_mode, game.mt_cost[i])).ToArray(), 20 + game.mt_active);
 				y = Heading("RANK", y);
-				var r6 = Enumerable.Range(0, game.rank_cost.Length);
-				y = Grid(y, 3, r6.Select(i => 30 + i).ToArray(), r6.Select(i => ((GameRank)i).ToString()).ToArray(),
-					r6.Select(i => Cost((int)game.game_rank >= i, game.rank_cost[i])).ToArray(), 30 + (int)game.game_rank);
+				var rank_ids = Enumerable.Range(0, game.rank_cost.Length);
+				y = Grid(y, 3, rank_ids.Select(i => 30 + i).ToArray(), rank_ids.Select(i => ((GameRank)i).ToString()).ToArray(),
+					rank_ids.Select(i => Cost((int)game.game_rank >= i, game.rank_cost[i])).ToArray(), 30 + (int)game.game_rank);
 				y = Grid(y, 2, new int[] { 7, 8 }, new string[] { "MORE INFO", "ADS" }, null);
 				// Quitting to the menu is offered only from a paused game.
 				int[] back = game.paused ? new int[] { 6, RGame.BACK_INDEX } : new int[] { RGame.BACK_INDEX };
@@ -220,9 +220,9 @@ namespace Ralvelia
 				break;
 			case UIElementType.SCORE_ADVANCE_MENU:
 				y = Heading("STARTING LEVEL", y);
-				var a6 = Enumerable.Range(0, 6);
-				y = Grid(y, 2, a6.ToArray(), a6.Select(i => "SCORE " + game.ConvertToScore2(game.advance_start_score[i])).ToArray(),
-					a6.Select(i => game.advance_start_diff[i] + " DIFFICULTY").ToArray());
+				var level_ids = Enumerable.Range(0, 6);
+				y = Grid(y, 2, level_ids.ToArray(), level_ids.Select(i => "SCORE " + game.ConvertToScore2(game.advance_start_score[i])).ToArray(),
+					level_ids.Select(i => game.advance_start_diff[i] + " DIFFICULTY").ToArray());
 				Grid(y, 1, new int[] { RGame.BACK_INDEX }, new string[] { "BACK" }, null);
 				break;
 			case UIElementType.HIGH_SCORE_MENU:

@@ -142,12 +142,12 @@ namespace Ralvelia.Tests
 			Assert.False(ui.TypeExists(UIElementType.SCORE_POPUP));
 			int title = ui.CreateUIElement(Vector2.zero, 1, UIElementType.GAME_TITLE);
 			ui.CreateUIElement(Vector2.zero, 1, UIElementType.MAIN_MENU);
-			ui.ui_element[title].anim_state3 = 1f;
+			ui.ui_element[title].flash = 1f;
 			ui.DestroyAllButType(UIElementType.GAME_TITLE);
 			Assert.True(ui.TypeExists(UIElementType.GAME_TITLE));
 			Assert.False(ui.TypeExists(UIElementType.MAIN_MENU));
 			ui.Update();
-			Assert.True(ui.ui_element[title].anim_state3 < 1f);
+			Assert.True(ui.ui_element[title].flash < 1f);
 		}
 	}
 }
